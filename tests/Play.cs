@@ -15,6 +15,7 @@ public abstract class Play
         Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
         GameManager.score = 0;
         GameManager.lives = 3;
+        GameManager.Instance = null;
         XMLManager.instance = null;
         Host.Start();
     }

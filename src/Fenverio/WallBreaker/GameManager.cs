@@ -34,13 +34,7 @@ namespace Fenverio.WallBreaker
 
 		private void Awake()
 		{
-			if (Instance == null)
-			{
-				Instance = this;
-				DontDestroyOnLoad(gameObject);
-			}
-			else
-				Destroy(gameObject);
+			Instance = this;
 		}
 		private List<HighScoreEntry> scores;
 
