@@ -56,6 +56,8 @@ public class Boss : MonoBehaviour
     /// </summary>
     private void OnDestroy()
     {
+        // Only a boss whose lives ran out counts, not one unloaded with its scene.
+        if (lives > 0) return;
         invaderManager.firstClean = true;
         invaderManager.EnemyDestroyed(100);
     }

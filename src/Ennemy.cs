@@ -33,7 +33,7 @@ public class Ennemy : MonoBehaviour
     public int CountEnnemies()
     {
         ennemyCount = GameObject.FindGameObjectsWithTag("First Row").Length;
-        ennemyCount += GameObject.FindGameObjectsWithTag("Secon Row").Length;
+        ennemyCount += GameObject.FindGameObjectsWithTag("Second Row").Length;
         ennemyCount += GameObject.FindGameObjectsWithTag("Third Row").Length;
         ennemyCount += GameObject.FindGameObjectsWithTag("Fourth Row").Length;
         ennemyCount += GameObject.FindGameObjectsWithTag("Fifth Row").Length;

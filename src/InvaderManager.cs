@@ -19,7 +19,7 @@ public class InvaderManager : GameManager
 
     void FixedUpdate()
     {
-        if (GameManager.lives <= 0)
+        if (GameManager.lives <= 0 && canPlay)
         {
             LooseLevel();
         }
