@@ -79,9 +79,9 @@ namespace UnityEngine
                 }
         }
 
+        // Behaviours added before it have already started: every command and step ends in EndStep.
         public static void Step()
         {
-            StartPending();
             Time.time = ++step * Time.deltaTime;
             Input.NextStep();
             foreach (MonoBehaviour behaviour in Behaviours())
