@@ -122,8 +122,9 @@ public class Ennemy : MonoBehaviour
     void Shoot()
     {
         // Random.Range with int bounds excludes the upper bound, so both indices stay within the
-        // child counts.
+        // child counts. A row emptied by kills has no invader to fire, so that shot is skipped.
         Transform randomRow = transform.GetChild(Random.Range(0, transform.childCount));
+        if (randomRow.childCount == 0) return;
         Transform randomEnemie = randomRow.GetChild(Random.Range(0, randomRow.childCount));
         Instantiate(this.bullet, randomEnemie.position, Quaternion.identity);
 

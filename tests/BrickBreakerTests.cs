@@ -126,13 +126,9 @@ public class BrickBreakerTests : Play
         StartLevel01();
         Directory.CreateDirectory(Application.persistentDataPath + "/HighScores");
         File.WriteAllText(Application.persistentDataPath + "/HighScores/highscores.xml", "not xml");
-        TextWriter console = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        Run("click GameManager ShowHighScore");
-        Console.SetOut(console);
+        string log = Logged("click GameManager ShowHighScore");
         Assert.Equal("High Scores\n", PanelText("High Score Panel"));
-        Assert.Contains("Error: Erreur lors du chargement des scores", log.ToString());
+        Assert.Contains("Error: Erreur lors du chargement des scores", log);
     }
 
     [Fact]

@@ -107,7 +107,9 @@ public class InvaderTests : Play
         AssertNear(0, 4, Find("Boss(Clone)").transform.position);
         AssertNear(10, 0, Velocity("Boss(Clone)"));
         int shots = Count("Shot(Clone)");
-        Run("release Jump", "wait 2.1", "hit \"Boss(Clone)\" \"Right Trigger\"");
+        // The formation still fires every 3 s, though its rows are empty.
+        string log = Logged("release Jump", "wait 2.1", "hit \"Boss(Clone)\" \"Right Trigger\"", "wait 1");
+        Assert.DoesNotContain("Error", log);
         Assert.Equal(shots + 1, Count("Shot(Clone)"));
         Assert.Equal(3, Find("Boss(Clone)").transform.position.y, 2);
         Run("press Jump", "wait 0.02", "hit \"Bullet(Clone)\" \"Boss(Clone)\"", "wait 0.76", "hit \"Bullet(Clone)\" \"Boss(Clone)\"", "wait 0.76");

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using Fenverio.WallBreaker;
@@ -26,6 +27,23 @@ public abstract class Play
         foreach (string line in lines)
             Host.Execute(line, output);
         return output.ToString();
+    }
+
+    // Runs the lines and returns what the game logged meanwhile.
+    protected static string Logged(params string[] lines)
+    {
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            Run(lines);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
     }
 
     protected static GameObject Find(string name) => GameObject.Find(name);

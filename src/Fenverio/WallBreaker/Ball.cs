@@ -43,7 +43,7 @@ namespace Fenverio.WallBreaker
 			}
 			if (body.linearVelocity.magnitude > maxSpeed)
 			{
-				body.linearVelocity = body.linearVelocity.normalized * maxSpeed * Time.deltaTime;
+				body.linearVelocity = body.linearVelocity.normalized * maxSpeed;
 			}
 			// Raises a slow ball back to launchSpeed while keeping its direction. A zero velocity
 			// stays zero.
@@ -56,7 +56,7 @@ namespace Fenverio.WallBreaker
 			{
 				GameObject gameObj = Instantiate(this.gameObject, transform.position, Quaternion.identity);
 				Rigidbody2D rb = gameObj.GetComponent<Rigidbody2D>();
-				rb.linearVelocity = body.linearVelocity * 1.1f * Time.deltaTime;
+				rb.linearVelocity = body.linearVelocity * 1.1f;
 			}
 		} 
 
